@@ -5,12 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Celeste;
 using Monocle;
-using MonoMod.Cil;
-using Mono.Cecil.Cil;
-using CelesteNetClientComponent = Celeste.Mod.CelesteNet.Client.CelesteNetClientComponent;
-using CelesteNetClientContext = Celeste.Mod.CelesteNet.Client.CelesteNetClientContext;
-using CelesteNetConnectionSettings = Celeste.Mod.CelesteNet.Client.CelesteNetConnectionSettings;
-using MonoMod.RuntimeDetour;
 using MonoMod.Utils;
 
 namespace Celeste.Mod.Eevee_Skinmod
@@ -213,7 +207,7 @@ namespace Celeste.Mod.Eevee_Skinmod
                         break;
                     case PlayerSpriteMode.MadelineNoBackpack:
                         GFX.SpriteBank.CreateOn(self, "eevee_no_backpack");
-                        PlayerSprite.CreateFramesMetadata("eevee_no_Backpack");
+                        PlayerSprite.CreateFramesMetadata("eevee_no_backpack");
                         break;
                     case PlayerSpriteMode.Playback:
                         GFX.SpriteBank.CreateOn(self, "eevee_playback");
@@ -423,13 +417,8 @@ namespace Celeste.Mod.Eevee_Skinmod
                 self.OnRender();
             }
             Draw.SpriteBatch.End();
-            // After the graded pass, the batch is reopened with default state and the playback is
-            // drawn once more.
+            // After the graded pass, the batch is reopened with default state for what follows.
             Draw.SpriteBatch.Begin();
-            if (playback.Visible && hasUpdated)
-            {
-                playback.Render();
-            }
             }
             else
             {

@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using YamlDotNet.Serialization;
-using Celeste.Mod.Eevee_Skinmod.Module;
-using Celeste.Mod.Eevee_Skinmod.Helpers;
 using System.Linq;
-using Celeste.Mod.Eevee_Skinmod.UI;
 using System.Security.Policy;
 using Microsoft.Xna.Framework;
 using Monocle;
 using System.Runtime.CompilerServices;
-using MonoMod.Cil;
 using Uri = System.Uri;
 using System.Security.Cryptography;
 using System.Runtime.ExceptionServices;
 using static Celeste.Mod.Everest;
-using Celeste.Mod.Eevee_Skinmod.Utils;
 
 namespace Celeste.Mod.Eevee_Skinmod;
 

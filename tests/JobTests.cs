@@ -177,14 +177,16 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_InternalSliderChangesThePaletteAndTheNextFramesGrade()
+    public void Job8_InternalSliderChangesThePaletteAndTheNextFramesGrade_APartLeftOutKeepsItsKeyColour()
     {
         EeveeSettings settings = Start();
         AddPlayer();
         string before = Yaml(settings.fluff);
-        Tabs(Menu()).Menus[0].Items[0].RightPressed();
+        TextMenu.Item palettes = Tabs(Menu()).Menus[0].Items[0];
+        for (int i = 0; i < 9; i++) palettes.RightPressed();
         Assert.NotEqual(before, Yaml(settings.fluff));
-        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.paletteList[settings.getList1(settings.InternalOpt)])), Yaml(settings.fluff));
+        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.test)), Yaml(settings.fluff));
+        Assert.Empty(settings.fluff.mouth);
         Assert.Equal(Expected(settings.fluff, 1), Grade(Graded(Render(), "eevee")));
     }
 

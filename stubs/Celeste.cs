@@ -51,7 +51,6 @@ namespace Celeste
     {
         /// <summary>The game's sprite id for each mode.</summary>
         internal static readonly string[] Ids = { "player", "player_no_backpack", "badeline", "player_badeline", "player_playback" };
-        public static Dictionary<string, SpriteData> FrameMetadata = new();
         public PlayerSpriteMode Mode { get; private set; }
 
         public PlayerSprite(PlayerSpriteMode mode) => On.Celeste.PlayerSprite.Invoke_ctor((self, m) =>
@@ -60,7 +59,8 @@ namespace Celeste
             GFX.SpriteBank.CreateOn(self, Ids[(int)m]);
         }, this, mode);
 
-        public static void CreateFramesMetadata(string sprite) => FrameMetadata[sprite] = GFX.SpriteBank.SpriteData[sprite];
+        /// <summary>Reads the frame metadata of a sprite id; an unknown id throws.</summary>
+        public static void CreateFramesMetadata(string sprite) => _ = GFX.SpriteBank.SpriteData[sprite].Animations;
         public override void Render() => On.Celeste.PlayerSprite.Invoke_Render(self => self.RenderSprite(), this);
         private void RenderSprite() => base.Render();
     }
@@ -236,14 +236,10 @@ namespace Celeste
 
         public abstract class Item
         {
-            public string Label, Description;
+            public string Label;
             public bool Visible = true, Disabled;
 
-            public Item AddDescription(TextMenu menu, string description)
-            {
-                Description = description;
-                return this;
-            }
+            public Item AddDescription(TextMenu menu, string description) => this;
 
             public virtual void LeftPressed() { }
             public virtual void RightPressed() { }

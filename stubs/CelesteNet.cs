@@ -67,11 +67,10 @@ namespace Celeste.Mod.CelesteNet.Client
 {
     public class CelesteNetClientModule : EverestModule
     {
-        public CelesteNetClientContext Context;
         public CelesteNetClientModule() { Metadata = new() { Name = "CelesteNet.Client", Version = new(2, 0, 1) }; }
         public override void Load() { }
         public override void Unload() { }
-        public void Start(string server) => Context = new CelesteNetClientContext(server);
+        public void Start(string server) => new CelesteNetClientContext(server);
     }
 
     /// <summary>One connection: its client and a component of every loaded CelesteNetGameComponent type.</summary>

@@ -46,10 +46,8 @@ namespace Celeste.Mod
         public virtual void LoadSettings()
         {
             if (SettingsType == null) return;
-            _Settings = File.Exists(SettingsPath)
-                ? (EverestModuleSettings)Everest.Yaml.Deserialize(File.ReadAllText(SettingsPath), SettingsType)
-                : null;
-            _Settings ??= (EverestModuleSettings)Activator.CreateInstance(SettingsType);
+            _Settings = (EverestModuleSettings)(File.Exists(SettingsPath) ? Everest.Yaml.Deserialize(File.ReadAllText(SettingsPath), SettingsType) : null)
+                ?? (EverestModuleSettings)Activator.CreateInstance(SettingsType);
         }
 
         public virtual void SaveSettings()

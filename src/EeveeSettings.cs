@@ -197,10 +197,10 @@ public class EeveeSettings : EverestModuleSettings
                 ExternalOpt = 0;
             }
 
-            // With an empty folder the slider range is 0 to -1, so the External change handler
-            // checks Count before indexing.
-            extlist = new TextMenu.Slider("Palette", getList2, 0, externalList.Count - 1, ExternalOpt);
-            crtlist = new TextMenu.Slider("Images available", getList3, 0, createList.Count - 1, 0);
+            // With an empty folder each slider keeps one "None" entry, so the External change
+            // handler checks Count before indexing.
+            extlist = new TextMenu.Slider("Palette", getList2, 0, Math.Max(externalList.Count - 1, 0), ExternalOpt);
+            crtlist = new TextMenu.Slider("Images available", getList3, 0, Math.Max(createList.Count - 1, 0), 0);
         }
 
         submenu = new TextMenuExt.OptionSubMenu("Selection Type");
@@ -422,12 +422,12 @@ public class EeveeSettings : EverestModuleSettings
             list.Add(name);
         }
 
-        return list[i];
+        return i < list.Count ? list[i] : "None";
     }
 
     private string getList3(int i)
     {
-        return createList[i];
+        return i < createList.Count ? createList[i] : "None";
     }
     #endregion
     //Filesystem Modifying

@@ -251,6 +251,8 @@ namespace Celeste
             public List<(string Label, T Value)> Values = new();
             public int Index;
             protected Action<T> OnValueChange;
+            // What the host draws beside the label.
+            public string Shown => Values[Index].Label;
 
             public override void LeftPressed() { if (Index > 0) Move(-1); }
             public override void RightPressed() { if (Index < Values.Count - 1) Move(1); }

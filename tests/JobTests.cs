@@ -220,7 +220,9 @@ public class JobTests
         string empty = PaletteFolder();
         EeveeSettings settings = Start($"eeveeShiny: true\npalettePath: {empty}");
         string before = Yaml(settings.fluff);
-        Tabs(Menu()).Menus[2].Items[1].ConfirmPressed();
+        TextMenuExt.OptionSubMenu tabs = Tabs(Menu());
+        Assert.Equal(("None", "None"), (((TextMenu.Slider)tabs.Menus[1].Items[0]).Shown, ((TextMenu.Slider)tabs.Menus[2].Items[0]).Shown));
+        tabs.Menus[2].Items[1].ConfirmPressed();
         Assert.Equal(before, Yaml(settings.fluff));
         Assert.Empty(Directory.GetFiles(empty));
 

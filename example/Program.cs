@@ -18,7 +18,7 @@ Everest.PathSettings = Path.Combine(modFolder, "Saves");
 Everest.Loader.LoadDir(modFolder);
 EverestModule module = Everest.Modules.Last();
 EeveeSettings settings = (EeveeSettings)module._Settings;
-Console.WriteLine($"Loaded {module.Metadata.Name} {module.Metadata.Version}; palette: {settings.getList1(settings.InternalOpt)}");
+Console.WriteLine($"Loaded {module.Metadata.Name} {module.Metadata.Version}; palette: {settings.getInternalName(settings.InternalOpt)}");
 
 TextMenu menu = new();
 module.CreateModMenuSection(menu, false);

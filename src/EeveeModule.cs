@@ -164,7 +164,7 @@ namespace Celeste.Mod.Eevee_Skinmod
                 // Next(9) yields 0..8, which picks one of the nine built-in palettes. This happens
                 // only when no palette has been stored yet.
                 Settings.InternalOpt = rand.Next(9);
-                Settings.fluff = SkinPalette.StringtoColor(Settings.paletteList[Settings.getList1(Settings.InternalOpt)]);
+                Settings.fluff = SkinPalette.StringtoColor(Settings.paletteList[Settings.getInternalName(Settings.InternalOpt)]);
             }
 
             // Next(1000) > 990 passes for 991..999, which is 9 in 1000, or 0.9%. Once shiny is set
@@ -174,7 +174,7 @@ namespace Celeste.Mod.Eevee_Skinmod
                 Settings.eeveeShiny = true;
                 // Add requires that "Shiny" is not already a key in paletteList. Index 9 is the
                 // slot that comes after the nine random palettes.
-                Settings.paletteList.Add("Shiny", Settings.test);
+                Settings.paletteList.Add("Shiny", Settings.shinyPalette);
                 Settings.InternalOpt = 9;
                 Settings.Selection = 0;
                 Settings.fluff = SkinPalette.StringtoColor(Settings.paletteList["Shiny"]);
@@ -183,7 +183,7 @@ namespace Celeste.Mod.Eevee_Skinmod
             {
                 // A shiny palette that was already won is added back on every start, so it stays
                 // selectable.
-                Settings.paletteList.Add("Shiny", Settings.test);
+                Settings.paletteList.Add("Shiny", Settings.shinyPalette);
             }
         }
 
@@ -394,18 +394,18 @@ namespace Celeste.Mod.Eevee_Skinmod
                     snapshot.Render();
                 }
             }
-            foreach (SlashFx entity in Engine.Scene.Tracker.GetEntities<SlashFx>())
+            foreach (SlashFx slashFx in Engine.Scene.Tracker.GetEntities<SlashFx>())
             {
-                if (entity.Tag == tag && entity.Visible)
+                if (slashFx.Tag == tag && slashFx.Visible)
                 {
-                    entity.Render();
+                    slashFx.Render();
                 }
             }
-            foreach (SpeedRing entity2 in Engine.Scene.Tracker.GetEntities<SpeedRing>())
+            foreach (SpeedRing speedRing in Engine.Scene.Tracker.GetEntities<SpeedRing>())
             {
-                if (entity2.Tag == tag)
+                if (speedRing.Tag == tag)
                 {
-                    entity2.Render();
+                    speedRing.Render();
                 }
             }
             if (playback.Visible && hasUpdated)

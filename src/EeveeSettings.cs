@@ -47,9 +47,9 @@ public class EeveeSettings : EverestModuleSettings
     /// </summary>
     public SkinPalette fluff;
 
-    //Test Palette
+    //Shiny Palette
     [YamlIgnore]
-    public Palette test = new()
+    public Palette shinyPalette = new()
     {
         ears1 = new() { "#D1C5AB", "#D1C5AB", "#D1C5AB", "#D1C5AB", "#D1C5AB" },
 
@@ -118,7 +118,7 @@ public class EeveeSettings : EverestModuleSettings
         if (!EeveeReader.tryGet(palettePath))
         {
             Selection = 0;
-            fluff = SkinPalette.StringtoColor(paletteList[getList1(InternalOpt)]);
+            fluff = SkinPalette.StringtoColor(paletteList[getInternalName(InternalOpt)]);
         }
         else if (inGame && Selection > 1)
         {
@@ -135,7 +135,7 @@ public class EeveeSettings : EverestModuleSettings
         }
 
         // A palette may have been removed from the folder since ExternalOpt was saved; an index
-        // past the end would break the slider and getList2.
+        // past the end would break the slider and getExternalName.
         if (EeveeReader.tryGet(palettePath) && ExternalOpt >= externalList.Count)
         {
             ExternalOpt = 0;
@@ -186,8 +186,8 @@ public class EeveeSettings : EverestModuleSettings
     public void CreateSelectionEntry(TextMenu menu, bool inGame)
     {
         // Slider values are positions in paletteList's key order, turned back into names by
-        // getList1.
-        intlist = new TextMenu.Slider("Palette", getList1, 0, paletteList.Count - 1, InternalOpt);
+        // getInternalName.
+        intlist = new TextMenu.Slider("Palette", getInternalName, 0, paletteList.Count - 1, InternalOpt);
 
 
         if (EeveeReader.tryGet(palettePath))
@@ -199,8 +199,8 @@ public class EeveeSettings : EverestModuleSettings
 
             // With an empty folder each slider keeps one "None" entry, so the External change
             // handler checks Count before indexing.
-            extlist = new TextMenu.Slider("Palette", getList2, 0, Math.Max(externalList.Count - 1, 0), ExternalOpt);
-            crtlist = new TextMenu.Slider("Images available", getList3, 0, Math.Max(createList.Count - 1, 0), 0);
+            extlist = new TextMenu.Slider("Palette", getExternalName, 0, Math.Max(externalList.Count - 1, 0), ExternalOpt);
+            crtlist = new TextMenu.Slider("Images available", getImageName, 0, Math.Max(createList.Count - 1, 0), 0);
         }
 
         submenu = new TextMenuExt.OptionSubMenu("Selection Type");
@@ -214,7 +214,7 @@ public class EeveeSettings : EverestModuleSettings
             {
                 InternalOpt = value;
 
-                fluff = SkinPalette.StringtoColor(paletteList[getList1(InternalOpt)]);
+                fluff = SkinPalette.StringtoColor(paletteList[getInternalName(InternalOpt)]);
                 updatePlayer();
                 
                 bool celestenetLoaded = Everest.Loader.DependencyLoaded(EeveeModule.CelesteNetMeta);
@@ -229,11 +229,11 @@ public class EeveeSettings : EverestModuleSettings
             // Choosing the Create tab (2) leaves the current colors unchanged.
             if (value == 1 && externalList.Count > 0 && ExternalOpt < externalList.Count)
             {
-                fluff = SkinPalette.StringtoColor(externalList[getList2(ExternalOpt)]);
+                fluff = SkinPalette.StringtoColor(externalList[getExternalName(ExternalOpt)]);
             }
             else if (value == 0)
             {
-                fluff = SkinPalette.StringtoColor(paletteList[getList1(InternalOpt)]);
+                fluff = SkinPalette.StringtoColor(paletteList[getInternalName(InternalOpt)]);
             }
         });
 
@@ -247,7 +247,7 @@ public class EeveeSettings : EverestModuleSettings
 
                     if (externalList.Count > 0)
                     {
-                        fluff = SkinPalette.StringtoColor(externalList[getList2(ExternalOpt)]);
+                        fluff = SkinPalette.StringtoColor(externalList[getExternalName(ExternalOpt)]);
                         updatePlayer();
                     }
                 })
@@ -258,7 +258,7 @@ public class EeveeSettings : EverestModuleSettings
         {
             if (createList.Count > 0)
             {
-                CreateOpt = getList3(0); //so that the default would be at the first in the list instead of null
+                CreateOpt = getImageName(0); //so that the default would be at the first in the list instead of null
                 // pressed stops the same menu session from converting more than once; a fresh menu
                 // build clears it, which is why the description asks to reopen settings.
                 pressed = false; //reset
@@ -266,7 +266,7 @@ public class EeveeSettings : EverestModuleSettings
 
             submenu.Add("Create", new List<TextMenu.Item>()
             {
-                crtlist.Change(value => CreateOpt = getList3(value)),
+                crtlist.Change(value => CreateOpt = getImageName(value)),
                 new TextMenu.Button("Create").Pressed(() =>
                 {
                     if (createList.Count > 0 && !pressed)
@@ -277,7 +277,7 @@ public class EeveeSettings : EverestModuleSettings
                         externalList = EeveeReader.readContents(palettePath);
 
                         // holderList copies externalList's key order so the index stored in
-                        // ExternalOpt matches what getList2 returns for it.
+                        // ExternalOpt matches what getExternalName returns for it.
                         holderList.Clear();
                         foreach (string name in externalList.Keys)
                         {
@@ -398,8 +398,8 @@ public class EeveeSettings : EverestModuleSettings
     #endregion
     //These Generate the Slider Options
 
-    #region getLists
-    public string getList1(int i)
+    #region getNames
+    public string getInternalName(int i)
     {
         // The key list is rebuilt on every call, so positions follow the dictionary's current
         // enumeration order; an index outside 0..Count-1 throws.
@@ -413,7 +413,7 @@ public class EeveeSettings : EverestModuleSettings
         return list[i];
     }
 
-    private string getList2(int i)
+    private string getExternalName(int i)
     {
         List<string> list = new();
 
@@ -425,7 +425,7 @@ public class EeveeSettings : EverestModuleSettings
         return i < list.Count ? list[i] : "None";
     }
 
-    private string getList3(int i)
+    private string getImageName(int i)
     {
         return i < createList.Count ? createList[i] : "None";
     }
@@ -458,22 +458,22 @@ public class EeveeSettings : EverestModuleSettings
 
         if (level != null)
         {
-            Player entity = level.Tracker.GetEntity<Player>();
+            Player player = level.Tracker.GetEntity<Player>();
 
-            if (entity != null)
+            if (player != null)
             {
                 // Keeps the Badeline assist look instead of reverting to the default sprite mode.
-                PlayerSpriteMode mode = ((SaveData.Instance.Assists.PlayAsBadeline) ? PlayerSpriteMode.MadelineAsBadeline : entity.DefaultSpriteMode);
+                PlayerSpriteMode mode = ((SaveData.Instance.Assists.PlayAsBadeline) ? PlayerSpriteMode.MadelineAsBadeline : player.DefaultSpriteMode);
 
                 // An active player gets the sprite swap on its next update; an inactive one is
                 // reset right away.
-                if (entity.Active)
+                if (player.Active)
                 {
-                    entity.ResetSpriteNextFrame(mode);
+                    player.ResetSpriteNextFrame(mode);
                 }
                 else
                 {
-                    entity.ResetSprite(mode);
+                    player.ResetSprite(mode);
                 }
             }
         }

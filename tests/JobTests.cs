@@ -90,7 +90,7 @@ public class JobTests
         EeveeSettings settings = Start(null, new CelesteNetClientModule());
         Assert.Equal(11, HooksAttached());
         Assert.True(settings.InternalOpt < 9 || settings.eeveeShiny);
-        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.paletteList[settings.getList1(settings.InternalOpt)])), Yaml(settings.fluff));
+        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.paletteList[settings.getInternalName(settings.InternalOpt)])), Yaml(settings.fluff));
         Everest.Unregister(EeveeModule.Instance);
         Assert.Equal(0, HooksAttached());
     }
@@ -185,7 +185,7 @@ public class JobTests
         TextMenu.Item palettes = Tabs(Menu()).Menus[0].Items[0];
         for (int i = 0; i < 9; i++) palettes.RightPressed();
         Assert.NotEqual(before, Yaml(settings.fluff));
-        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.test)), Yaml(settings.fluff));
+        Assert.Equal(Yaml(SkinPalette.StringtoColor(settings.shinyPalette)), Yaml(settings.fluff));
         Assert.Empty(settings.fluff.mouth);
         Assert.Equal(Expected(settings.fluff, 1), Grade(Graded(Render(), "eevee")));
     }

@@ -256,7 +256,7 @@ namespace Celeste.Mod.Eevee_Skinmod
         {
             orig(self,applyGravity);
             //Skimmod helper check
-            if (((Settings.Enabled && Settings.dashEnabled) && self.StateMachine.State != 19 && !SMHloaded) || (Settings.dashEnabled && self.StateMachine.State != 19 && CheckSMH()))
+            if (((Settings.Enabled && Settings.dashEnabled) && self.StateMachine.State != Player.StStarFly && !SMHloaded) || (Settings.dashEnabled && self.StateMachine.State != Player.StStarFly && CheckSMH()))
             {
                 self.Hair.Color = Settings.fluff.dash[(Math.Min(Math.Max(self.Dashes, 0), 4))];
             }

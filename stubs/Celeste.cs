@@ -73,7 +73,7 @@ namespace Celeste
 
     public class Player : Entity
     {
-        public const int StNormal = 0, StDash = 2;
+        public const int StNormal = 0, StDash = 2, StStarFly = 19;
         public static readonly Color NormalHairColor = new(0xAC, 0x32, 0x32), UsedHairColor = new(0x44, 0xB7, 0xFF), TwoDashesHairColor = new(0xFF, 0x6D, 0xEF);
         public static ParticleType P_DashA = new() { Color = NormalHairColor, Color2 = new(0xFF, 0x8C, 0x8C) };
         public static ParticleType P_DashB = new() { Color = TwoDashesHairColor, Color2 = new(0xFF, 0xB5, 0xF7) };

@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_HairTrailAndDashParticlesTakeTheDashColour_NotInState19_GameParticlesComeBack()
+    public void Job4_HairTrailAndDashParticlesTakeTheDashColour_NotInStarFly_GameParticlesComeBack()
     {
         EeveeSettings settings = Start();
         Player player = AddPlayer();
@@ -133,7 +133,7 @@ public class JobTests
         Assert.Equal(settings.fluff.dash[2], level.ParticlesFG.Emitted.Single().Color);
         Assert.Same(dashA, Player.P_DashA);
         Assert.Same(dashB, Player.P_DashB);
-        player.StateMachine.State = 19;
+        player.StateMachine.State = Player.StStarFly;
         level.Update();
         Assert.Equal(Player.TwoDashesHairColor, player.Hair.Color);
     }

@@ -90,9 +90,8 @@ namespace Celeste.Mod.Eevee_Skinmod
             On.Celeste.Player.UpdateHair += OnCelesteEeveeHair;
             On.Celeste.Player.GetCurrentTrailColor += OnCelesteEeveeTrail;
             //SkinModHelper
-            EverestModule SMH_module = null;
             // This is checked once at load. Later calls use this flag together with CheckSMH.
-            SMHloaded = Everest.Loader.TryGetDependency(new EverestModuleMetadata() { Name = "SkinModHelper", Version = new System.Version(0, 5, 0) }, out SMH_module);
+            SMHloaded = Everest.Loader.TryGetDependency(new EverestModuleMetadata() { Name = "SkinModHelper", Version = new System.Version(0, 5, 0) }, out _);
 
             // Sprite Hooks
             On.Monocle.SpriteBank.Create += onMonocleEeveeCreate;
@@ -224,8 +223,6 @@ namespace Celeste.Mod.Eevee_Skinmod
             //Skinmod Helper Check
             if ((Settings.Enabled && !SMHloaded) || CheckSMH())
             {
-                DynData<Player> playerData = new DynData<Player>(self);
-                int lastDashes = playerData.Get<int>("lastDashes");
                 //Grading
                 Engine.Graphics.GraphicsDevice.Textures[1] = null;
                 Effect fxGrading = GFX.FxColorGrading;

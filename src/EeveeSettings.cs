@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using YamlDotNet.Serialization;
 using System.Linq;
-using System.Security.Policy;
 using Microsoft.Xna.Framework;
 using Monocle;
-using System.Runtime.CompilerServices;
-using Uri = System.Uri;
-using System.Security.Cryptography;
-using System.Runtime.ExceptionServices;
 using static Celeste.Mod.Everest;
 
 namespace Celeste.Mod.Eevee_Skinmod;

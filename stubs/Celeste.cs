@@ -84,7 +84,6 @@ namespace Celeste
         public StateMachine StateMachine = new();
         public int Dashes = 1;
         public PlayerSpriteMode DefaultSpriteMode;
-        private int lastDashes;
         private PlayerSpriteMode? nextSpriteMode;
 
         public Player(Vector2 position, PlayerSpriteMode spriteMode)
@@ -113,7 +112,6 @@ namespace Celeste
             }
             if (StateMachine.State == StDash) StateMachine.State = DashUpdate();
             UpdateHair(true);
-            lastDashes = Dashes;
         }
 
         private static Color DashColor(int dashes) => dashes == 0 ? UsedHairColor : dashes == 1 ? NormalHairColor : TwoDashesHairColor;

@@ -18,7 +18,7 @@ using YamlDotNet.Serialization;
 namespace Tests;
 
 /// <summary>Each test boots the stand-in game and has the stand-in Everest load the mod, as the example does.</summary>
-public class JobTests
+public class EeveeTests
 {
     private static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
     private static readonly PlayerSpriteMode[] Modes = { PlayerSpriteMode.Madeline, PlayerSpriteMode.MadelineNoBackpack, PlayerSpriteMode.Playback };
@@ -83,7 +83,7 @@ public class JobTests
         .SelectMany(type => type.GetFields(BindingFlags.NonPublic | BindingFlags.Static)).Count(hook => hook.GetValue(null) != null);
 
     [Fact]
-    public void Job1_LoadAttachesTheHooksInitializePicksABuiltInPaletteUnloadDetachesThem()
+    public void LoadAttachesTheHooksInitializePicksABuiltInPaletteUnloadDetachesThem()
     {
         Start();
         Assert.Equal(10, HooksAttached());
@@ -96,7 +96,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_PlayerSpritesAreBuiltFromTheEeveeIdsOnlyWhileEnabled()
+    public void PlayerSpritesAreBuiltFromTheEeveeIdsOnlyWhileEnabled()
     {
         Start();
         Assert.Equal(new[] { "eevee", "eevee_no_backpack", "eevee_playback" }, Modes.Select(mode => new PlayerSprite(mode).Id));
@@ -107,7 +107,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_PlayerIsDrawnUnderTheGradeOfItsClampedDashCount_CustomDashOffGradesTheHairColour()
+    public void PlayerIsDrawnUnderTheGradeOfItsClampedDashCount_CustomDashOffGradesTheHairColour()
     {
         EeveeSettings settings = Start();
         Player player = AddPlayer();
@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_HairTrailAndDashParticlesTakeTheDashColour_NotInStarFly_GameParticlesComeBack()
+    public void HairTrailAndDashParticlesTakeTheDashColour_NotInStarFly_GameParticlesComeBack()
     {
         EeveeSettings settings = Start();
         Player player = AddPlayer();
@@ -139,7 +139,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_DeadBodyIsGradedWithItsPlayersDashCount()
+    public void DeadBodyIsGradedWithItsPlayersDashCount()
     {
         EeveeSettings settings = Start();
         Player player = AddPlayer();
@@ -149,7 +149,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_TutorialPlaybackIsDrawnGradedOnce_ItsTrailTakesTheZeroDashColourAndTag()
+    public void TutorialPlaybackIsDrawnGradedOnce_ItsTrailTakesTheZeroDashColourAndTag()
     {
         EeveeSettings settings = Start();
         WaveDashPlaybackTutorial tutorial = new(4);
@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_EnableOffHidesTheSelectionAndCustomDashAndLeavesThePlayerVanilla()
+    public void EnableOffHidesTheSelectionAndCustomDashAndLeavesThePlayerVanilla()
     {
         Start();
         AddPlayer();
@@ -177,7 +177,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_InternalSliderChangesThePaletteAndTheNextFramesGrade_APartLeftOutKeepsItsKeyColour()
+    public void InternalSliderChangesThePaletteAndTheNextFramesGrade_APartLeftOutKeepsItsKeyColour()
     {
         EeveeSettings settings = Start();
         AddPlayer();
@@ -200,7 +200,7 @@ public class JobTests
     private static string Colors(string paletteFile) => Yaml(SkinPalette.StringtoColor(new Deserializer().Deserialize<Palette>(File.ReadAllText(paletteFile))));
 
     [Fact]
-    public void Job8_ExternalSliderListsTheFolder_ChoosingOrSwitchingTabsAppliesIt_NoCreateTabInGame()
+    public void ExternalSliderListsTheFolder_ChoosingOrSwitchingTabsAppliesIt_NoCreateTabInGame()
     {
         string folder = PaletteFolder("palettes/eevee.yaml", "palettes/umbreon.yaml");
         EeveeSettings settings = Start($"eeveeShiny: true\npalettePath: {folder}");
@@ -215,7 +215,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_CreateTurnsTheImageIntoTheChosenPaletteOncePerMenu_NothingWithoutAnImage()
+    public void CreateTurnsTheImageIntoTheChosenPaletteOncePerMenu_NothingWithoutAnImage()
     {
         string empty = PaletteFolder();
         EeveeSettings settings = Start($"eeveeShiny: true\npalettePath: {empty}");
@@ -239,7 +239,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_WithSkinModHelperTheSkinAppliesExactlyWhenEeveeIsTheSelectedSkinMod()
+    public void WithSkinModHelperTheSkinAppliesExactlyWhenEeveeIsTheSelectedSkinMod()
     {
         SkinModHelperModule skinModHelper = new();
         Start("eeveeShiny: true", skinModHelper);
@@ -252,7 +252,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_ChosenPaletteAndOptionsAreSavedAndReadBack()
+    public void ChosenPaletteAndOptionsAreSavedAndReadBack()
     {
         EeveeSettings settings = Start();
         TextMenu menu = Menu();
@@ -271,7 +271,7 @@ public class JobTests
             name.Name is "Tests" or "Stubs" or "Eevee_Skinmod" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
 
         public string Run(string step, params object[] args) =>
-            (string)LoadFromAssemblyName(new AssemblyName("Tests")).GetType(typeof(JobTests).FullName).GetMethod(step).Invoke(null, args);
+            (string)LoadFromAssemblyName(new AssemblyName("Tests")).GetType(typeof(EeveeTests).FullName).GetMethod(step).Invoke(null, args);
     }
 
     /// <summary>Loads the mod with CelesteNet, connects, turns CelesteNet on with that sharing mode and picks a palette.</summary>
@@ -297,7 +297,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_CelesteNetDrawsOtherPlayersAsEeveeWithTheirSharedPalette()
+    public void CelesteNetDrawsOtherPlayersAsEeveeWithTheirSharedPalette()
     {
         OtherGame sender = new(), receiver = new();
         string sent = sender.Run(nameof(JoinAndPickPalette), "relay-a", 0);
